@@ -15,8 +15,8 @@ public class AIManager : MonoBehaviour
 
 	void Start ()
 	{
-         // Every node starts open, and createGrid places scene boxes without ever writing into
-         // this array.
+         // Every node starts open, and createGrid's boxes write the walls into this array
+         // through TurnToWall.OnWall.
          grid = new MyPathNode[gridWidth, gridHeight];
         //Initiallize Grids
 		for (int x = 0; x < gridWidth; x++) {
