@@ -142,6 +142,9 @@ public class GameTests
 		Assert.Equal(2.5f, Camera.main.transform.position.y);
 
 		Host.Command("right 45");
+		Host.Command("up 20");
+		Host.Command("down 10");
+		Assert.Equal(1.8f, player.transform.position.y, 3);
 		Host.Command("up 50");
 		Assert.Equal(new Vector2(5, 4.9f), new Vector2(player.transform.position.x, MathF.Round(player.transform.position.y, 1)));
 		Assert.Equal(new Vector2(5, 4.5f), (Vector2)Camera.main.transform.position);
@@ -199,6 +202,7 @@ public class GameTests
 	public void GoldScoresAndOpensTheExitWhichLeadsToTheNextLevelWithOneMoreLife()
 	{
 		Play(1, Gold, Host.Level2);
+		Assert.EndsWith("exit hidden | no end window", Host.State());
 		Assert.Contains("score: 100 | player (0.8, 1.0) | enemies  | exit shown", Host.Command("right 10"));
 		Assert.Equal(1, Find<LevelManager>().HaveGold);
 		Host.Command("right 15");
@@ -246,6 +250,7 @@ public class GameTests
 		Assert.EndsWith("ad shown: " + AdControler.REWARDED_VIDEO, output.ToString().Trim());
 		Assert.DoesNotContain("ad shown: " + AdControler.INTERSTITIAL, output.ToString());
 		Host.Frame(100);
+		Assert.Equal("Level1", Scene);
 		KilledByEnemy();
 		PlayerPrefs.SetInt("lvl", 3);
 		Assert.StartsWith("Menu | continue hidden", Host.Command("close"));
