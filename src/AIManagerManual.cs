@@ -25,12 +25,13 @@ public class AIManagerManual : MonoBehaviour
         if (!_Gen)
             return;
         _Gen = false;
-        // Removes earlier boxes under the shared parent, keeping only the object named " GridBox".
+        // Removes earlier boxes under the shared parent, keeping the parent itself and the object named " GridBox".
+        // DestroyImmediate, as Destroy is refused in edit mode.
         foreach(Transform c in gridBox.transform.parent.GetComponentsInChildren<Transform>())
         {
-            if(c.name != " GridBox")
+            if(c != gridBox.transform.parent && c.name != " GridBox")
             {
-                Destroy(c.gameObject);
+                DestroyImmediate(c.gameObject);
             }
         }
         //Initiallize Grids

@@ -366,6 +366,11 @@ public class PlayerController : MonoBehaviour
 
 	public void Dead()
     {
+		if (_IsDead)
+		{
+			return;
+		}
+
 		_IsDead = true;
 
 		StartCoroutine(Reload());

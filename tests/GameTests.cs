@@ -239,6 +239,17 @@ public class GameTests
 	}
 
 	[Fact]
+	public void TwoEnemiesCatchingThePlayerTogetherKillHimOnce()
+	{
+		var player = Play(2, new[] { "..F..", "E.P.E", "#####" });
+		var sprite = player.GetComponent<SpriteRenderer>();
+		Assert.Contains(false, Enumerable.Range(0, 120).Select(i => { Host.Frame(); return sprite.enabled; }).ToList());
+		Assert.True(player._IsDead);
+		Host.Frame(200);
+		Assert.Equal(("StatsMenu", 1), (Scene, LevelManager.lives));
+	}
+
+	[Fact]
 	public void EndWindowVideoReplaysTheLevelWithNoAdAndCloseResetsToTheMenu()
 	{
 		Play(0, Chase);
@@ -349,5 +360,11 @@ public class GameTests
 		var boxes = tool.gridBox.transform.parent.GetComponentsInChildren<TurnToWall>();
 		Assert.False(tool._Gen);
 		Assert.Equal(new[] { ("0,0", true), ("1,0", true) }, boxes.Select(b => (b.name, b._IsWall)));
+
+		tool.gridBox.transform.parent.name = "Grid";
+		tool._Gen = true;
+		Host.Frame();
+		boxes = tool.gridBox.transform.parent.GetComponentsInChildren<TurnToWall>();
+		Assert.Equal(new[] { "0,0", "1,0" }, boxes.Select(b => b.name));
 	}
 }

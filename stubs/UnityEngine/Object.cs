@@ -15,6 +15,8 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => ((GameObject)obj).Remove();
 
+		public static void DestroyImmediate(Object obj) => Destroy(obj);
+
 		public static T FindObjectOfType<T>() where T : Component => FindObjectsOfType<T>().FirstOrDefault();
 
 		public static T[] FindObjectsOfType<T>() where T : Component =>
