@@ -32,17 +32,17 @@ public class AIManager : MonoBehaviour
     {
         // The outer loop walks rows upward and the inner loop walks columns, so boxes are named
         // column,row.
-        for (int x = 0; x < gridHeight; x++)
+        for (int y = 0; y < gridHeight; y++)
         {
-            for (int y = 0; y < gridWidth; y++)
+            for (int x = 0; x < gridWidth; x++)
             {
                 GameObject box = (GameObject)Instantiate(gridBox);
                 // Boxes step out from the template by gridSize: with 0.5, column 3, row 2 sits 1.5
                 // right and 1.0 up.
-                box.transform.position = new Vector2(gridBox.transform.position.x + (gridSize) * (y), gridBox.transform.position.y + (gridSize) * (x));
-                box.name = y + "," + x;
-                box.GetComponent<TurnToWall>()._CoordX = y;
-                box.GetComponent<TurnToWall>()._CoordY = x;
+                box.transform.position = new Vector2(gridBox.transform.position.x + gridSize * x, gridBox.transform.position.y + gridSize * y);
+                box.name = x + "," + y;
+                box.GetComponent<TurnToWall>()._CoordX = x;
+                box.GetComponent<TurnToWall>()._CoordY = y;
                 box.gameObject.transform.parent = gridBox.transform.parent;
                 box.SetActive(true);
                 // A zero-length cast only finds a collider covering the cell centre, and any tag

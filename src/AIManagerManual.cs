@@ -47,17 +47,17 @@ public class AIManagerManual : MonoBehaviour
     }
     void createGrid()
     {
-        for (int x = 0; x < gridHeight; x++)
+        for (int y = 0; y < gridHeight; y++)
         {
-            for (int y = 0; y < gridWidth; y++)
+            for (int x = 0; x < gridWidth; x++)
             {
                 GameObject box = (GameObject)Instantiate(gridBox);
                 // Spacing matches the runtime grid: gridSize 0.5 puts column 3, row 2 at 1.5 right
                 // and 1.0 up.
-                box.transform.position = new Vector2(gridBox.transform.position.x + (gridSize) * (y), gridBox.transform.position.y + (gridSize) * (x));
-                box.name = y + "," + x;
-                box.GetComponent<TurnToWall>()._CoordX = y;
-                box.GetComponent<TurnToWall>()._CoordY = x;
+                box.transform.position = new Vector2(gridBox.transform.position.x + gridSize * x, gridBox.transform.position.y + gridSize * y);
+                box.name = x + "," + y;
+                box.GetComponent<TurnToWall>()._CoordX = x;
+                box.GetComponent<TurnToWall>()._CoordY = y;
                 box.gameObject.transform.parent = gridBox.transform.parent;
                 box.SetActive(true);
                 // Only a Block covering the centre sets OnWall(true), and other tags there leave
