@@ -21,8 +21,7 @@ public class AIManager : MonoBehaviour
         //Initiallize Grids
 		for (int x = 0; x < gridWidth; x++) {
 			for (int y = 0; y < gridHeight; y++) {
-                bool isWall = false; 
-				grid[x, y] = new MyPathNode { IsWall = isWall, X = x, Y = y }; 
+				grid[x, y] = new MyPathNode { IsWall = false, X = x, Y = y }; 
             }
 		}
         createGrid();
@@ -36,14 +35,14 @@ public class AIManager : MonoBehaviour
         {
             for (int x = 0; x < gridWidth; x++)
             {
-                GameObject box = (GameObject)Instantiate(gridBox);
+                GameObject box = Instantiate(gridBox);
                 // Boxes step out from the template by gridSize: with 0.5, column 3, row 2 sits 1.5
                 // right and 1.0 up.
                 box.transform.position = new Vector2(gridBox.transform.position.x + gridSize * x, gridBox.transform.position.y + gridSize * y);
                 box.name = x + "," + y;
                 box.GetComponent<TurnToWall>()._CoordX = x;
                 box.GetComponent<TurnToWall>()._CoordY = y;
-                box.gameObject.transform.parent = gridBox.transform.parent;
+                box.transform.parent = gridBox.transform.parent;
                 box.SetActive(true);
                 // A zero-length cast only finds a collider covering the cell centre, and any tag
                 // there other than Block leaves the box as it is.

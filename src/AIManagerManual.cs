@@ -39,8 +39,7 @@ public class AIManagerManual : MonoBehaviour
         // Nodes start open, and createGrid never writes into this array.
         for (int x = 0; x < gridWidth; x++) {
 			for (int y = 0; y < gridHeight; y++) {
-				bool isWall = false; 
-				grid[x, y] = new MyPathNode { IsWall = isWall, X = x, Y = y }; 
+				grid[x, y] = new MyPathNode { IsWall = false, X = x, Y = y }; 
             }
 		}
         createGrid();
@@ -51,14 +50,14 @@ public class AIManagerManual : MonoBehaviour
         {
             for (int x = 0; x < gridWidth; x++)
             {
-                GameObject box = (GameObject)Instantiate(gridBox);
+                GameObject box = Instantiate(gridBox);
                 // Spacing matches the runtime grid: gridSize 0.5 puts column 3, row 2 at 1.5 right
                 // and 1.0 up.
                 box.transform.position = new Vector2(gridBox.transform.position.x + gridSize * x, gridBox.transform.position.y + gridSize * y);
                 box.name = x + "," + y;
                 box.GetComponent<TurnToWall>()._CoordX = x;
                 box.GetComponent<TurnToWall>()._CoordY = y;
-                box.gameObject.transform.parent = gridBox.transform.parent;
+                box.transform.parent = gridBox.transform.parent;
                 box.SetActive(true);
                 // Only a Block covering the centre sets OnWall(true), and other tags there leave
                 // the box untouched.

@@ -11,7 +11,7 @@ namespace UnityEngine
 
 		public static implicit operator bool(Object o) => o is not null;
 
-		public static Object Instantiate(Object original) => ((GameObject)original).Clone();
+		public static T Instantiate<T>(T original) where T : Object => (T)(Object)(original as GameObject).Clone();
 
 		public static void Destroy(Object obj) => ((GameObject)obj).Remove();
 
