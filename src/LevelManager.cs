@@ -257,17 +257,16 @@ public class LevelManager : MonoBehaviour
 	public static int lvl = 2;
     public static void NextLVL()
     {
-		int le = SceneManager.GetActiveScene().buildIndex;
-		int ne = le + 1;
+		int next = SceneManager.GetActiveScene().buildIndex + 1;
 
 		// The last build index is treated as a non-level, so passing the second-to-last index
 		// leads to the win screen.
-		if (ne < SceneManager.sceneCountInBuildSettings-1)
+		if (next < SceneManager.sceneCountInBuildSettings-1)
 		{
-			lvl = ne;
+			lvl = next;
 			// Each cleared level adds one life.
 			lives++;
-			PlayerPrefs.SetInt("lvl", ne);
+			PlayerPrefs.SetInt("lvl", next);
 			PlayerPrefs.SetInt("lives", lives);
 
 			SceneManager.LoadScene("StatsMenu");
@@ -280,9 +279,7 @@ public class LevelManager : MonoBehaviour
 
 	public static void ReloadLVL()
     {
-		int le = SceneManager.GetActiveScene().buildIndex;
-
-		lvl = le;
+		lvl = SceneManager.GetActiveScene().buildIndex;
 
 		FindObjectOfType<AdControler>().Call_FullScreenBanner();
 
@@ -291,9 +288,7 @@ public class LevelManager : MonoBehaviour
 
 	public static void ReloadLVLnoAD()
 	{
-		int le = SceneManager.GetActiveScene().buildIndex;
-
-		lvl = le;
+		lvl = SceneManager.GetActiveScene().buildIndex;
 
 		SceneManager.LoadScene("StatsMenu");
 	}
