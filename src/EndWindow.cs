@@ -26,9 +26,9 @@ public class EndWindow : MonoBehaviour
 	/// </summary>
 	public void ShowVidio()
     {
-		var f = FindObjectOfType<AdControler>().Call_RewardedVideo();
+		var shown = FindObjectOfType<AdControler>().Call_RewardedVideo();
 
-		if(f)
+		if(shown)
         {
 			B_ShowVideo.gameObject.SetActive(false);
 		}

@@ -48,19 +48,19 @@ public class Menu : MonoBehaviour
 		InvokeRepeating("DText", 0.5f, 0.5f);
 	}
 
-	int qdt;
+	int skippedTick;
 	/// <summary>
 	/// Blinks the text with a 1 s visible phase and a 0.5 s hidden phase: the visible state skips
 	/// one tick of the 0.5 s repeat.
 	/// </summary>
 	void DText()
     {
-        if (qdt == 0 && _Text.enabled)
+        if (skippedTick == 0 && _Text.enabled)
         {
-			qdt = 1;
+			skippedTick = 1;
 			return;
         }
-		qdt = 0;
+		skippedTick = 0;
 
 		_Text.enabled = !_Text.enabled;
     }
@@ -90,18 +90,18 @@ public class Menu : MonoBehaviour
 
 	public void ChangeSound(bool v)
     {
-		int d = 0;
+		int volume = 0;
 		if (v)
 		{
-			d = 1;
+			volume = 1;
 		}
 		else
         {
-			d = 0;
+			volume = 0;
 		}
 
-		AudioListener.volume = d;
-		PlayerPrefs.SetFloat("sound", d);
+		AudioListener.volume = volume;
+		PlayerPrefs.SetFloat("sound", volume);
 	}
 
 }

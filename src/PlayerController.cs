@@ -326,21 +326,21 @@ public class PlayerController : MonoBehaviour
 			}
 		}
 
-		RaycastHit2D hit2 = Physics2D.Raycast(_CrackRay.transform.position, -Vector2.up);
+		RaycastHit2D crackHit = Physics2D.Raycast(_CrackRay.transform.position, -Vector2.up);
 
-        if (hit2.collider != null)
+        if (crackHit.collider != null)
         {
-			if (hit2.collider.CompareTag("Block"))
+			if (crackHit.collider.CompareTag("Block"))
 			{
 				_AudioSource.PlayOneShot(s_Kirka);
 
 				// Only a brick within 0.51 of the dig point cracks; farther ones only play the
 				// sound.
-				if(hit2.distance < 0.51f)
+				if(crackHit.distance < 0.51f)
                 {
-					if(hit2.collider.GetComponent<Block>())
+					if(crackHit.collider.GetComponent<Block>())
                     {
-						hit2.collider.GetComponent<Block>().Crack();
+						crackHit.collider.GetComponent<Block>().Crack();
 					}
 				}
 			}
